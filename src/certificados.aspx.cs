@@ -14,7 +14,7 @@ namespace FenteNix
 {
     public partial class certificados : System.Web.UI.Page
     {
-        public string DirPath = "C:\\Users\\dev_user\\Documents\\Visual Studio 2015\\Projects\\FenteNix\\FenteNix\\arquivos\\";
+        public string DirPath = HttpRuntime.AppDomainAppPath + "arquivos\\";
 
         protected void Page_Load(object sender, EventArgs e)
         {
