@@ -76,6 +76,7 @@ namespace FenteNix
             }
             catch (Exception)
             {
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "Erro", "alert('Erro ao gerar o certificado.');", true);
             }
             finally
             {

@@ -39,10 +39,10 @@ check "PDF holds the session's values" '[[ $text == *"Fulana de Tal"*"Treinament
 check "PDF has no placeholder left" '[[ -n $text && $text != *"#VAR"* ]]'
 check "PDF page is A4 portrait" 'pdfinfo "$work/certificate.pdf" | grep -q "595 x 842 pts"'
 
-# With no choice the code's own catch answers with neither script and makes no PDF.
+# With no choice the code's own catch alerts the error, opens nothing and makes no PDF.
 before=$(ls src/arquivos/clientes/11222333000144 | wc -l)
 click
-check "no choice: answer has neither script" 'grep -q "id=\"form1\"" "$work/answer.html" && ! grep -q "alert(\|window.open(" "$work/answer.html"'
+check "no choice: answer alerts the error and neither script" 'grep -q "id=\"form1\"" "$work/answer.html" && grep -q "alert(.Erro ao gerar o certificado..)" "$work/answer.html" && ! grep -q "Tempo de Processamento\|window.open(" "$work/answer.html"'
 check "no choice: no new PDF" '[ "$(ls src/arquivos/clientes/11222333000144 | wc -l)" = "$before" ]'
 
 [ "$failed" = 0 ] || cat "$work/site.log"
