@@ -90,40 +90,45 @@ namespace FenteNix
 
             object oMissing = System.Reflection.Missing.Value;
 
-            object fileName = NomeManualOriginal;
-            object saveFileName =NomeManualNew;
+            try
+            {
+                object fileName = NomeManualOriginal;
+                object saveFileName =NomeManualNew;
 
-            Document wordDocument = word.Documents.Open(ref fileName, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                                   ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                                   ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                                   ref oMissing, ref oMissing);
-            wordDocument.Activate();
+                Document wordDocument = word.Documents.Open(ref fileName, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
+                                       ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
+                                       ref oMissing, ref oMissing, ref oMissing, ref oMissing,
+                                       ref oMissing, ref oMissing);
+                wordDocument.Activate();
 
-            // Find and replace using the ReplaceAll enumeration
-            searchAndReplaceInStory(wordDocument, "#VARNPARTICIPANTE#", strNomeParticipante);
-            searchAndReplaceInStory(wordDocument, "#VARDESCRICAO#", strDescricao);
-            searchAndReplaceInStory(wordDocument, "#VARDTREALIZACAO#", strDtRealizacao);
-            searchAndReplaceInStory(wordDocument, "#VARCARGAHORARIA#", strCargaHoraria);
-            // The PDF format here is what makes SaveAs export rather than write another .doc.
-            object fileFormat = WdSaveFormat.wdFormatPDF;
-            object missing = System.Type.Missing;
-            // Paper size and orientation are set after the replacements and before SaveAs, so the
-            // exported PDF is always A4 portrait whatever the template uses.
-            wordDocument.PageSetup.PaperSize =  Microsoft.Office.Interop.Word.WdPaperSize.wdPaperA4;
-            wordDocument.PageSetup.Orientation =
-                WdOrientation.wdOrientPortrait;
-            wordDocument.SaveAs(ref saveFileName,
-                ref fileFormat, ref missing, ref missing,
-                ref missing, ref missing, ref missing,
-                ref missing, ref missing, ref missing,
-                ref missing, ref missing, ref missing,
-                ref missing, ref missing, ref missing);
-            
-            // Final cleanup
-            object saveChanges = false;
-            // Quitting without saving leaves the template .doc untouched; only the PDF copy
-            // carries the filled values.
-            word.Quit(ref saveChanges, ref oMissing, ref oMissing);
+                // Find and replace using the ReplaceAll enumeration
+                searchAndReplaceInStory(wordDocument, "#VARNPARTICIPANTE#", strNomeParticipante);
+                searchAndReplaceInStory(wordDocument, "#VARDESCRICAO#", strDescricao);
+                searchAndReplaceInStory(wordDocument, "#VARDTREALIZACAO#", strDtRealizacao);
+                searchAndReplaceInStory(wordDocument, "#VARCARGAHORARIA#", strCargaHoraria);
+                // The PDF format here is what makes SaveAs export rather than write another .doc.
+                object fileFormat = WdSaveFormat.wdFormatPDF;
+                object missing = System.Type.Missing;
+                // Paper size and orientation are set after the replacements and before SaveAs, so the
+                // exported PDF is always A4 portrait whatever the template uses.
+                wordDocument.PageSetup.PaperSize =  Microsoft.Office.Interop.Word.WdPaperSize.wdPaperA4;
+                wordDocument.PageSetup.Orientation =
+                    WdOrientation.wdOrientPortrait;
+                wordDocument.SaveAs(ref saveFileName,
+                    ref fileFormat, ref missing, ref missing,
+                    ref missing, ref missing, ref missing,
+                    ref missing, ref missing, ref missing,
+                    ref missing, ref missing, ref missing,
+                    ref missing, ref missing, ref missing);
+            }
+            finally
+            {
+                // Final cleanup, also after a failure, so that no Word process is left running
+                object saveChanges = false;
+                // Quitting without saving leaves the template .doc untouched; only the PDF copy
+                // carries the filled values.
+                word.Quit(ref saveChanges, ref oMissing, ref oMissing);
+            }
         }
 
         private static void searchAndReplaceInStory(Microsoft.Office.Interop.Word.Document wordDocument, string strSearch, string strReplace)
