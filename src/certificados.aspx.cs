@@ -136,22 +136,24 @@ namespace FenteNix
             object replaceOption = WdReplace.wdReplaceAll;
             object oMissing = System.Type.Missing;
 
-            // Replacing per story range also reaches headers, footers and text boxes, which a find
-            // over the main body alone would skip.
-            foreach (Range rangeStory in wordDocument.StoryRanges)
-            {
-                string story = rangeStory.StoryType.ToString();
-                rangeStory.Find.Text = strSearch;
-                rangeStory.Find.Replacement.Text = strReplace;
-                // wdFindStop keeps each search inside its own story instead of wrapping around the
-                // document.
-                rangeStory.Find.Wrap = WdFindWrap.wdFindStop;
-                rangeStory.Find.Execute(ref oMissing, ref oMissing,
-                       ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                       ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                       ref replaceOption, ref oMissing, ref oMissing,
-                       ref oMissing, ref oMissing);
-            }
+            // Replacing per story range, and along each story's linked next ranges, also reaches
+            // headers of every section and all text boxes, which a find over the main body alone
+            // would skip.
+            foreach (Range firstStory in wordDocument.StoryRanges)
+                for (Range rangeStory = firstStory; rangeStory != null; rangeStory = rangeStory.NextStoryRange)
+                {
+                    string story = rangeStory.StoryType.ToString();
+                    rangeStory.Find.Text = strSearch;
+                    rangeStory.Find.Replacement.Text = strReplace;
+                    // wdFindStop keeps each search inside its own story instead of wrapping around the
+                    // document.
+                    rangeStory.Find.Wrap = WdFindWrap.wdFindStop;
+                    rangeStory.Find.Execute(ref oMissing, ref oMissing,
+                           ref oMissing, ref oMissing, ref oMissing, ref oMissing,
+                           ref oMissing, ref oMissing, ref oMissing, ref oMissing,
+                           ref replaceOption, ref oMissing, ref oMissing,
+                           ref oMissing, ref oMissing);
+                }
         }
     }
 }

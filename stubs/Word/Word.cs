@@ -94,6 +94,7 @@ namespace Microsoft.Office.Interop.Word
         public string Text;
         public WdStoryType StoryType = WdStoryType.wdMainTextStory;
         public Find Find;
+        public Range NextStoryRange;
 
         public Range(string text)
         {
