@@ -142,7 +142,6 @@ namespace FenteNix
             foreach (Range firstStory in wordDocument.StoryRanges)
                 for (Range rangeStory = firstStory; rangeStory != null; rangeStory = rangeStory.NextStoryRange)
                 {
-                    string story = rangeStory.StoryType.ToString();
                     rangeStory.Find.Text = strSearch;
                     rangeStory.Find.Replacement.Text = strReplace;
                     // wdFindStop keeps each search inside its own story instead of wrapping around the

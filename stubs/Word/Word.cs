@@ -13,7 +13,6 @@ namespace Microsoft.Office.Interop.Word
     public enum WdOrientation { wdOrientPortrait }
     public enum WdReplace { wdReplaceAll = 2 }
     public enum WdFindWrap { wdFindStop }
-    public enum WdStoryType { wdMainTextStory = 1 }
 
     public class ApplicationClass
     {
@@ -92,7 +91,6 @@ namespace Microsoft.Office.Interop.Word
     public class Range
     {
         public string Text;
-        public WdStoryType StoryType = WdStoryType.wdMainTextStory;
         public Find Find;
         public Range NextStoryRange;
 
