@@ -35,8 +35,8 @@ namespace FenteNix
             // The CNPJ with its punctuation stripped (e.g. "11.222.333/0001-44" becomes
             // "11222333000144") names both the client folder and the URL segment, so the two must
             // stay in step.
-            string NomePDF = Session["CNPJ"].ToString().Replace(".", "").Replace("/", "").Replace("-", "");
-            string DiretorioCNPJ = DirPath + "clientes\\" + NomePDF;
+            string NomeDiretorioCNPJ = Session["CNPJ"].ToString().Replace(".", "").Replace("/", "").Replace("-", "");
+            string DiretorioCNPJ = DirPath + "clientes\\" + NomeDiretorioCNPJ;
 
             if (!Directory.Exists(DiretorioCNPJ))
                 Directory.CreateDirectory(DiretorioCNPJ);
@@ -54,7 +54,7 @@ namespace FenteNix
             var NomeManualNew = DiretorioCNPJ + "\\" + rbList.SelectedValue.ToString() + DatePDF + ".pdf";
             // This URL must mirror the disk path under DirPath; it only resolves if "arquivos" is
             // served at the site root.
-            var NameManualResponse = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + "/arquivos/clientes/" + NomePDF + "/" + rbList.SelectedValue.ToString() + DatePDF + ".pdf";
+            var NameManualResponse = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + "/arquivos/clientes/" + NomeDiretorioCNPJ + "/" + rbList.SelectedValue.ToString() + DatePDF + ".pdf";
 
             System.Diagnostics.Stopwatch stopWatch = new System.Diagnostics.Stopwatch();
 
